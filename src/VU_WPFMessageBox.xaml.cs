@@ -1,0 +1,35 @@
+/*
+ * Shows a dialog with a heading, a message and a clickable link, all bound to this window's own
+ * properties through DataContext; the link opens through the shell, and OK closes the dialog.
+ */
+using System.Diagnostics;
+using System.Windows;
+using System.Windows.Navigation;
+namespace Overlay2Chroma;
+
+public partial class VU_WPFMessageBox : Window
+{
+    public string Message { get; }
+    public string Url { get; }
+    public string Title2 { get; }
+    public VU_WPFMessageBox(string title, string title2, string message, string url)
+    {
+        InitializeComponent();
+        DataContext = this;
+        Title = title;
+        Title2 = title2;
+        Message = message;
+        Url = url;
+    }
+    private void OnRequestNavigate(object sender, RequestNavigateEventArgs e)
+    {
+        // UseShellExecute hands the URL to the system's default handler instead of starting it as
+        // a program; Handled stops further navigation handling.
+        Process.Start(new ProcessStartInfo(e.Uri.AbsoluteUri) { UseShellExecute = true });
+        e.Handled = true;
+    }
+    private void Ok_Click(object sender, RoutedEventArgs e)
+    {
+        Close();
+    }
+}
