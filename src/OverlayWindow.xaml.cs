@@ -90,7 +90,7 @@ public partial class OverlayWindow : Window
         }
 
         // The window stays collapsed while the engine starts and is shown again afterwards, even
-        // when startup throws, because the catch ignores the exception.
+        // when startup throws, after a message box has shown the exception's message.
         this.Visibility = Visibility.Collapsed;
 
         try
@@ -111,8 +111,8 @@ public partial class OverlayWindow : Window
                     Browser.Source = new Uri(overlayUrl);
             }
         }
-        catch (Exception)
-        { }
+        catch (Exception ex)
+        { System.Windows.MessageBox.Show(ex.Message, "Overlay2Chroma"); }
 
         this.Visibility = Visibility.Visible;
     }

@@ -37,6 +37,7 @@ public partial class VU_ColorPickerControl : UserControl
     }
 
     private readonly DispatcherTimer _saveDebounceTimer;
+    private bool _applyingHex;
 
     public Color SelectedColor
     {
@@ -81,9 +82,8 @@ public partial class VU_ColorPickerControl : UserControl
     {
         if (d is VU_ColorPickerControl control && e.NewValue is Color newColor && e.OldValue is Color oldColor)
         {
-            // The nested UpdateUI uses the default flags, so when the color really changes it
-            // rewrites the sliders and the hex box too; the fromSliders and fromHex flags matter
-            // only when SelectedColor stays the same.
+            // The nested UpdateUI uses the default flags, so a change from the sliders or a preset
+            // rewrites the sliders and the hex box too; while a hex edit is applied it does nothing.
             control.UpdateUI(newColor);
             control.RaiseColorChanged(oldColor, newColor);
         }
@@ -134,6 +134,10 @@ public partial class VU_ColorPickerControl : UserControl
     // ✅ Zentrale UI-Aktualisierung
     private void UpdateUI(Color color, bool fromSliders = false, bool fromHex = false)
     {
+        // While a hex edit is applied, the nested calls raised by the assignments below would
+        // rewrite the text being typed, so they return at once.
+        if (_applyingHex) return;
+        _applyingHex = fromHex;
         Preview.Background = new SolidColorBrush(color);
         SelectedColor = color;
         if (!fromSliders)
@@ -152,6 +156,7 @@ public partial class VU_ColorPickerControl : UserControl
         LblR.Text = color.R.ToString(CultureInfo.InvariantCulture);
         LblG.Text = color.G.ToString(CultureInfo.InvariantCulture);
         LblB.Text = color.B.ToString(CultureInfo.InvariantCulture);
+        _applyingHex = false;
     }
 
     private void Preview_MouseDown(object sender, MouseButtonEventArgs e)

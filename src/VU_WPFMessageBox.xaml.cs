@@ -15,11 +15,11 @@ public partial class VU_WPFMessageBox : Window
     public VU_WPFMessageBox(string title, string title2, string message, string url)
     {
         InitializeComponent();
-        DataContext = this;
         Title = title;
         Title2 = title2;
         Message = message;
         Url = url;
+        DataContext = this;
     }
     private void OnRequestNavigate(object sender, RequestNavigateEventArgs e)
     {
