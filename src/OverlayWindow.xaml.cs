@@ -12,7 +12,6 @@ using System.Windows.Forms;
 using System.Windows.Media;
 using WpfColor = System.Windows.Media.Color;
 using WinFormsColor = System.Drawing.Color;
-using WpfSolidColorBrush = System.Windows.Media.SolidColorBrush;
 
 namespace Overlay2Chroma;
 
@@ -50,7 +49,7 @@ public partial class OverlayWindow : Window
 
         if (string.IsNullOrWhiteSpace(overlayUrl))
         {
-            // 👇 Solid color only
+            // Solid color only
             _bgBrush = new SolidColorBrush(overlayColor);
             ColorLayer = new Border
             {

@@ -131,7 +131,7 @@ public partial class VU_ColorPickerControl : UserControl
             UpdateUI(brush.Color);
     }
 
-    // ✅ Zentrale UI-Aktualisierung
+    // Zentrale UI-Aktualisierung
     private void UpdateUI(Color color, bool fromSliders = false, bool fromHex = false)
     {
         // While a hex edit is applied, the nested calls raised by the assignments below would
