@@ -11,12 +11,12 @@ public partial class VU_WPFMessageBox : Window
 {
     public string Message { get; }
     public string Url { get; }
-    public string Title2 { get; }
-    public VU_WPFMessageBox(string title, string title2, string message, string url)
+    public string Heading { get; }
+    public VU_WPFMessageBox(string title, string heading, string message, string url)
     {
         InitializeComponent();
         Title = title;
-        Title2 = title2;
+        Heading = heading;
         Message = message;
         Url = url;
         DataContext = this;
